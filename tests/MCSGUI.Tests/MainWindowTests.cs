@@ -31,6 +31,7 @@ namespace MCSGUI.Tests
         public void ServerStartsTalksRestartsAndStops()
         {
             gui.InstallServer();
+            gui.Ui(() => gui.Get<TextBox>("textBox_serverInfo").Text = "");
             try
             {
                 gui.StartServer();

@@ -1537,8 +1537,7 @@ namespace MCSGUI
                     {
                         foreach(string path in allpaths)
                         {
-                            int a = path.LastIndexOf("\\");
-                            string filename = path.Substring(a + 1, path.Length - a - 1);
+                            string filename = other.GetPathFileName(path);
 
                             if (!filename.StartsWith("minecraft_server"))
                             {
