@@ -64,6 +64,8 @@ namespace MCSGUI.Tests
         {
             try { Server.Close(); } catch { }
             try { web.Kill(); } catch { }
+            // the tray icon's finalizer would fail while the test domain unloads
+            Ui(() => { Get<NotifyIcon>("notifyIcon1").Dispose(); return 0; });
         }
 
         public MCServer Server => Get<MCServer>("Server");
