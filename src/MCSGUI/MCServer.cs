@@ -77,7 +77,6 @@ namespace MCSGUI
                 OnLine(s);
             }
             p.WaitForExit();
-            isDone = false;
             if (isRestart)
             {
                 isRestart = false;
