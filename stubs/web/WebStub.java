@@ -1,31 +1,113 @@
 // Stand-in for the web services MinecraftServerGUI calls (IP lookup pages and the PubYun / Oray
 // dynamic-DNS update addresses). Reached through http_proxy=http://127.0.0.1:PORT, so the host
 // part of a request does not matter, only the path. Run: java stubs/web/WebStub.java [PORT]
+// An https address comes as CONNECT through the same port and is answered with a self-signed
+// certificate that the stand-in makes in its working folder (webstub.p12, webstub.crt to trust).
 // (Chinese text is written as unicode escapes so the source compiles the same under any locale.)
 
 import com.sun.net.httpserver.HttpExchange;
 import com.sun.net.httpserver.HttpServer;
+import com.sun.net.httpserver.HttpsConfigurator;
+import com.sun.net.httpserver.HttpsExchange;
+import com.sun.net.httpserver.HttpsServer;
 import java.io.*;
+import java.net.InetAddress;
 import java.net.InetSocketAddress;
+import java.net.ServerSocket;
+import java.net.Socket;
 import java.net.URLDecoder;
 import java.nio.charset.StandardCharsets;
+import java.security.KeyStore;
 import java.util.*;
 import java.util.concurrent.ConcurrentHashMap;
 import java.util.concurrent.Executors;
+import javax.net.ssl.KeyManagerFactory;
+import javax.net.ssl.SSLContext;
 
 public class WebStub {
     static final String LOCAL = "\u672c\u673a"; // 本机
     static final Map<String, String> records = new ConcurrentHashMap<>(); // hostname -> address
     static PrintStream out;
+    static int httpPort, httpsPort;
 
     public static void main(String[] args) throws Exception {
         out = new PrintStream(new FileOutputStream(FileDescriptor.out), true, "UTF-8");
         int port = args.length > 0 ? Integer.parseInt(args[0]) : 8080;
-        HttpServer server = HttpServer.create(new InetSocketAddress("127.0.0.1", port), 0);
+        HttpServer server = HttpServer.create(new InetSocketAddress("127.0.0.1", 0), 0);
         server.createContext("/", WebStub::handle);
         server.setExecutor(Executors.newCachedThreadPool());
         server.start();
+        httpPort = server.getAddress().getPort();
+        HttpsServer tls = HttpsServer.create(new InetSocketAddress("127.0.0.1", 0), 0);
+        tls.setHttpsConfigurator(new HttpsConfigurator(tlsContext()));
+        tls.createContext("/", WebStub::handle);
+        tls.setExecutor(Executors.newCachedThreadPool());
+        tls.start();
+        httpsPort = tls.getAddress().getPort();
+        ServerSocket front = new ServerSocket(port, 50, InetAddress.getByName("127.0.0.1"));
         out.println("[WebStub] listening on 127.0.0.1:" + port);
+        while (true) {
+            Socket s = front.accept();
+            new Thread(() -> relay(s)).start();
+        }
+    }
+
+    /** Key and certificate for the https addresses, made once with the JDK's keytool. */
+    static SSLContext tlsContext() throws Exception {
+        char[] pass = "webstub".toCharArray();
+        if (!new File("webstub.p12").exists()) {
+            String keytool = System.getProperty("java.home") + File.separator + "bin" + File.separator + "keytool";
+            run(keytool, "-genkeypair", "-alias", "webstub", "-keyalg", "RSA", "-keysize", "2048", "-validity", "3650",
+                    "-dname", "CN=WebStub", "-ext", "SAN=dns:members.3322.org,dns:ddns.oray.com",
+                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", "webstub");
+            run(keytool, "-exportcert", "-rfc", "-alias", "webstub", "-file", "webstub.crt",
+                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", "webstub");
+        }
+        KeyStore ks = KeyStore.getInstance("PKCS12");
+        try (InputStream in = new FileInputStream("webstub.p12")) {
+            ks.load(in, pass);
+        }
+        KeyManagerFactory kmf = KeyManagerFactory.getInstance(KeyManagerFactory.getDefaultAlgorithm());
+        kmf.init(ks, pass);
+        SSLContext c = SSLContext.getInstance("TLS");
+        c.init(kmf.getKeyManagers(), null, null);
+        return c;
+    }
+
+    static void run(String... cmd) throws Exception {
+        if (new ProcessBuilder(cmd).redirectErrorStream(true).redirectOutput(ProcessBuilder.Redirect.DISCARD).start().waitFor() != 0)
+            throw new IOException("failed: " + String.join(" ", cmd));
+    }
+
+    /** The proxy port: CONNECT (an https address) is tunnelled to the https server, anything else goes to the http server. */
+    static void relay(Socket client) {
+        try (Socket c = client) {
+            InputStream in = c.getInputStream();
+            ByteArrayOutputStream head = new ByteArrayOutputStream();
+            while (!head.toString("ISO-8859-1").endsWith("\r\n\r\n")) {
+                int b = in.read();
+                if (b < 0) return;
+                head.write(b);
+            }
+            boolean tunnel = head.toString("ISO-8859-1").startsWith("CONNECT ");
+            try (Socket back = new Socket("127.0.0.1", tunnel ? httpsPort : httpPort)) {
+                if (tunnel) c.getOutputStream().write("HTTP/1.1 200 Connection established\r\n\r\n".getBytes(StandardCharsets.ISO_8859_1));
+                else back.getOutputStream().write(head.toByteArray());
+                new Thread(() -> pump(in, back)).start();
+                pump(back.getInputStream(), c);
+            }
+        } catch (IOException ignored) {
+            // the caller went away
+        }
+    }
+
+    static void pump(InputStream in, Socket to) {
+        try {
+            in.transferTo(to.getOutputStream());
+            to.shutdownOutput();
+        } catch (IOException ignored) {
+            // either side closed
+        }
     }
 
     static void handle(HttpExchange ex) throws IOException {
@@ -73,7 +155,8 @@ public class WebStub {
         String ip = q.getOrDefault("myip", "").trim();
         if (ip.isEmpty()) ip = caller;
         records.put(host, ip);
-        out.println("[WebStub] update " + provider + " host=" + host + " user=" + user + " ip=" + ip);
+        out.println("[WebStub] update " + provider + " host=" + host + " user=" + user + " ip=" + ip
+                + (ex instanceof HttpsExchange ? " over https" : " over http"));
         return "good " + ip;
     }
 

@@ -4,8 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -43,6 +45,9 @@ namespace MCSGUI.Tests
             web.BeginOutputReadLine();
             Assert.True(WaitFor(() => WebLog.Any(l => l.Contains("listening")), 60000), "web stand-in did not start");
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + WebPort);
+            // https addresses reach the stand-in, which answers with the certificate it made: trust that one here
+            var standIn = new X509Certificate2(Path.Combine(Dir, "webstub.crt"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => e == SslPolicyErrors.None || c.GetCertHashString() == standIn.GetCertHashString();
 
             var shown = new ManualResetEvent(false);
             var ui = new Thread(() =>
