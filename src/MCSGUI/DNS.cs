@@ -15,7 +15,7 @@ namespace MCSGUI
         /// </summary>
         public static string SetPubYunDNS(string username, string password, string hostname)
         {
-            return Update("http://members.3322.org/dyndns/update?hostname=" + Uri.EscapeDataString(hostname), username, password);
+            return Update("https://members.3322.org/dyndns/update?hostname=" + Uri.EscapeDataString(hostname), username, password);
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace MCSGUI
         /// </summary>
         public static string SetOrayDNS(string username, string password, string hostname)
         {
-            return Update("http://ddns.oray.com/ph/update?hostname=" + Uri.EscapeDataString(hostname), username, password);
+            return Update("https://ddns.oray.com/ph/update?hostname=" + Uri.EscapeDataString(hostname), username, password);
         }
 
         private static string Update(string url, string username, string password)

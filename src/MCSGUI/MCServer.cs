@@ -57,6 +57,7 @@ namespace MCSGUI
             }
             catch
             {
+                p.Dispose();
                 return false;
             }
             this.javaPath = javaPath;
@@ -82,12 +83,14 @@ namespace MCSGUI
                 isRestart = false;
                 if (Run(javaPath, para))
                 {
+                    p.Dispose();
                     serverRestart?.Invoke(this, new MCSEvent("[提示]服务器正在重启", MCSEvent.EventType.EVENTMSG));
                     return;
                 }
             }
             MCSEvent e = new MCSEvent("[提示]服务器已关闭", MCSEvent.EventType.EVENTMSG);
             e.exitCode = p.ExitCode;
+            p.Dispose();
             serverStop?.Invoke(this, e);
         }
 
@@ -175,7 +178,7 @@ namespace MCSGUI
 
         public void Restart()
         {
-            isRestart = true;
+            isRestart = IsProcessRun();
             Stop();
         }
     }

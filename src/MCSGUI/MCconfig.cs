@@ -10,6 +10,7 @@ namespace MCSGUI
     {
         private string path;
         private List<string> lines = new List<string>();
+        private bool loadFailed;
 
         /// <summary>
         /// 载入配置文件，文件不存在时为空
@@ -18,12 +19,14 @@ namespace MCSGUI
         {
             this.path = path;
             lines.Clear();
+            loadFailed = false;
             try
             {
                 lines.AddRange(File.ReadAllLines(path));
             }
             catch
             {
+                loadFailed = File.Exists(path);
             }
         }
 
@@ -66,13 +69,17 @@ namespace MCSGUI
         }
 
         /// <summary>
-        /// 关闭配置文件，save为true时写回文件，写入失败返回false
+        /// 关闭配置文件，save为true时写回文件，写入失败(或文件存在却未能载入)返回false
         /// </summary>
         public bool UnInit(bool save)
         {
             if (!save)
             {
                 return true;
+            }
+            if (loadFailed)
+            {
+                return false;
             }
             try
             {

@@ -138,9 +138,13 @@ namespace MCSGUI
                     GlobalMemoryStatusEx(mem);
                     return mem.dwMemoryLoad + "%";
                 }
-                float total = new PerformanceCounter("Mono Memory", "Total Physical Memory").NextValue();
-                float available = new PerformanceCounter("Mono Memory", "Available Physical Memory").NextValue();
-                return (int)Math.Round((total - available) * 100 / total) + "%";
+                using (PerformanceCounter totalCounter = new PerformanceCounter("Mono Memory", "Total Physical Memory"),
+                    availableCounter = new PerformanceCounter("Mono Memory", "Available Physical Memory"))
+                {
+                    float total = totalCounter.NextValue();
+                    float available = availableCounter.NextValue();
+                    return (int)Math.Round((total - available) * 100 / total) + "%";
+                }
             }
             catch
             {

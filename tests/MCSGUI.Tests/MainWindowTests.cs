@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -25,6 +29,49 @@ namespace MCSGUI.Tests
             Assert.True(Gui.WaitFor(() => !gui.Ui(() => gui.Main.Visible), 5000), "STATE " + gui.Ui(() => gui.Main.WindowState));
             gui.Click("显示窗口ToolStripMenuItem_Click");
             Assert.True(gui.Ui(() => gui.Main.Visible && gui.Main.WindowState == FormWindowState.Normal));
+        }
+
+        [Fact]
+        public void StatusBarSurvivesAnIpPageWithoutQuotes()
+        {
+            var page = new TcpListener(IPAddress.Loopback, 0);
+            page.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var c = page.AcceptTcpClient())
+                        {
+                            var s = c.GetStream();
+                            s.Read(new byte[4096], 0, 4096);
+                            byte[] b = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: 9\r\n\r\n127.0.0.1");
+                            s.Write(b, 0, b.Length);
+                        }
+                }
+                catch { }
+            }) { IsBackground = true }.Start();
+            IWebProxy saved = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)page.LocalEndpoint).Port);
+            Exception error = null;
+            var th = new Thread(() =>
+            {
+                try { typeof(Window_Main).GetMethod("th_showInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gui.Main, null); }
+                catch (Exception e) { error = e; }
+            }) { IsBackground = true };
+            try
+            {
+                th.Start();
+                Thread.Sleep(3000);
+                Assert.Null(error);
+                Assert.True(th.IsAlive);
+            }
+            finally
+            {
+                th.Abort();
+                page.Stop();
+                WebRequest.DefaultWebProxy = saved;
+            }
         }
 
         [Fact]
@@ -63,6 +110,7 @@ namespace MCSGUI.Tests
                 Assert.True(Gui.WaitFor(() => gui.Console.Contains("服务器已正常关闭")), gui.Console);
                 Assert.True(gui.Ui(() => gui.Get<Button>("button_serverRun").Enabled));
 
+                gui.Server.Restart(); // asked while stopped: must not restart the next run
                 gui.StartServer();
                 gui.Click("button_serverClose_Click", DialogResult.Yes);
                 Assert.True(Gui.WaitFor(() => gui.Console.Contains("强制关闭或崩溃")), gui.Console);

@@ -202,7 +202,7 @@ namespace MCSGUI.Tests
                 Gui.Field<TextBox>(f, "textBox_hostname").Text = host;
                 Gui.Call(f, "button_save_Click");
             });
-            bool Logged(string line) { lock (gui.WebLog) return gui.WebLog.Any(l => l.Contains(line)); }
+            bool Logged(string line) { lock (gui.WebLog) return gui.WebLog.Any(l => l.Contains(line) && l.EndsWith("over https")); }
 
             gui.InstallServer();
             try
@@ -251,6 +251,11 @@ namespace MCSGUI.Tests
             var players = new List<TcpClient>();
             try
             {
+                Window_PlayerManager.server = null;
+                var alone = gui.Ui(() => { var f = new Window_PlayerManager(); f.ShowDialog(); return f; });
+                lock (gui.Messages) Assert.Contains(gui.Messages, m => m.Contains("请在创建窗体前给server字段赋值"));
+                Assert.Null(Gui.Field<Thread>(alone, "TH_ShowPlayerInfo"));
+
                 gui.StartServer();
                 var opened = new List<string>();
                 var msgs = gui.Click("num17ToolStripMenuItem_Click", DialogResult.Yes, CloseAny(opened));

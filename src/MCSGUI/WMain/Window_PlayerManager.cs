@@ -55,7 +55,7 @@ namespace MCSGUI
                     {
 
                         if (temp2[1].ToLower() == "true") temp2[1] = "是"; else temp2[1] = "否";
-                        if (temp2[2].ToLower() == "survival") temp2[2] = "生存"; else temp2[2] = "创造";
+                        if (temp2[2].ToLower() == "survival") temp2[2] = "生存"; else if (temp2[2].ToLower() == "creative") temp2[2] = "创造";
                         ListViewItem item = new ListViewItem(temp2);
                         listView_player.Invoke(new opEventHandle(safe_opListViewItem), listView_player, item);
                     }
@@ -70,6 +70,11 @@ namespace MCSGUI
         {
             while (true)
             {
+                if (!IsShowPlayerInfo)
+                {
+                    Thread.Sleep(15000);
+                    continue;
+                }
                 if (File.Exists(Application.StartupPath + "\\server\\plugins\\mcsgui_manager\\playerinfo.txt"))
                 {
                     File.Delete(Application.StartupPath + "\\server\\plugins\\mcsgui_manager\\playerinfo.txt");
@@ -98,6 +103,7 @@ namespace MCSGUI
             {
                 MessageBox.Show("请在创建窗体前给server字段赋值！");
                 this.Close();
+                return;
             }
             Server = (MCServer)server;
             IsShowPlayerInfo = true;
@@ -113,7 +119,10 @@ namespace MCSGUI
         private void Window_PlayerManager_FormClosed(object sender, FormClosedEventArgs e)
         {
             IsShowPlayerInfo = false;
-            TH_ShowPlayerInfo.Abort();
+            if (TH_ShowPlayerInfo != null)
+            {
+                TH_ShowPlayerInfo.Abort();
+            }
         }
 
         private void 立即刷新列表ToolStripMenuItem_Click(object sender, EventArgs e)

@@ -74,7 +74,6 @@ namespace MCSGUI
         {
             try
             {
-                th.Suspend();
                 th.Abort();
             }
             catch

@@ -61,9 +61,13 @@ namespace MCSGUI
                 n++;
             }
             string path = dir + n + ".ini";
-            WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "time", time.ToString());
-            WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "type", type);
-            WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "content", content);
+            if (!(WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "time", time.ToString())
+                && WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "type", type)
+                && WinAPI.WritePrivateProfileString(path, "MCSGUI TASK", "content", content)))
+            {
+                MessageBox.Show("计划任务保存失败！");
+                return;
+            }
             this.Close();
         }
 

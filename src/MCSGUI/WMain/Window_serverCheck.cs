@@ -46,6 +46,7 @@ namespace MCSGUI
             }
             catch
             {
+                tempSocket.Close();
                 textBox1.Invoke(new SetTextEventHandle(SetTextBox), "无法连接到本地服务器\r\n\r\n检测建议:请检查是否已开启服务器！\r\n\r\n\r\n\r\n检测完毕");
                 return;
             }
@@ -60,6 +61,7 @@ namespace MCSGUI
             }
             catch
             {
+                tempSocket.Close();
                 textBox1.Invoke(new SetTextEventHandle(SetTextBox), "无法连接到远程服务器\r\n\r\n检测建议:请检查端口映射是否正确，如果不会设置端口映射，请查看 菜单-查看相关教程 选项。\r\n\r\n如果使用第三方软件代替端口映射(如Hamachi等)，本检测结果无效。" + "\r\n\r\n\r\n检测完毕");
                 return;
             }
@@ -71,7 +73,6 @@ namespace MCSGUI
         {
             try
             {
-                th.Suspend();
                 th.Abort();
             }
             catch

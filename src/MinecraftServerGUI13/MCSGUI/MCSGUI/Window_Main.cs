@@ -372,7 +372,7 @@ namespace MCSGUI
                 int a = html.IndexOf("'");
                 a++;
                 int b = html.IndexOf("'", a);
-                html = html.Substring(a, b - a);
+                html = (a > 0 && b >= a) ? html.Substring(a, b - a) : "IP地址读取失败";
             }
             else
             {
@@ -988,7 +988,7 @@ namespace MCSGUI
                     {
                         if (openFileDialog1.FileName.ToLower().EndsWith(".mcp") || openFileDialog1.FileName.ToLower().EndsWith(".zhb")||openFileDialog1.FileName.ToLower().EndsWith(".fgff"))
                         {
-                            WinAPI.WritePrivateProfileString(Application.StartupPath + "\\config.ini", "config", "ServerType", "false");
+                            WinAPI.WritePrivateProfileString(Application.StartupPath + "\\config.ini", "config", "ServerType", "1");
                             if (openFileDialog1.FileName.ToLower().EndsWith(".fgff"))
                             {
                                 WinAPI.WritePrivateProfileString(Application.StartupPath + "\\config.ini", "config", "ServerType", "3");
@@ -1291,6 +1291,8 @@ namespace MCSGUI
                     }
                     catch 
                     {
+                        System.Windows.Forms.MessageBox.Show("原地图删除失败，地图未更换！");
+                        return;
                     }
                 }
 
@@ -1328,6 +1330,7 @@ namespace MCSGUI
                 {
                     System.Windows.Forms.MessageBox.Show("打开网址失败，软件已将网址复制到剪辑版，请手动在浏览器粘贴打开。");
                 }
+                return;
             }
             if (System.Windows.Forms.MessageBox.Show("您的IP地址是:\n[" + html + "]\n\n是否自动复制到剪辑版？","提示",System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
             {
