@@ -33,17 +33,10 @@ public class WebStub {
     public static void main(String[] args) throws Exception {
         out = new PrintStream(new FileOutputStream(FileDescriptor.out), true, "UTF-8");
         int port = args.length > 0 ? Integer.parseInt(args[0]) : 8080;
-        HttpServer server = HttpServer.create(new InetSocketAddress("127.0.0.1", 0), 0);
-        server.createContext("/", WebStub::handle);
-        server.setExecutor(Executors.newCachedThreadPool());
-        server.start();
-        httpPort = server.getAddress().getPort();
+        httpPort = serve(HttpServer.create(new InetSocketAddress("127.0.0.1", 0), 0));
         HttpsServer tls = HttpsServer.create(new InetSocketAddress("127.0.0.1", 0), 0);
         tls.setHttpsConfigurator(new HttpsConfigurator(tlsContext()));
-        tls.createContext("/", WebStub::handle);
-        tls.setExecutor(Executors.newCachedThreadPool());
-        tls.start();
-        httpsPort = tls.getAddress().getPort();
+        httpsPort = serve(tls);
         ServerSocket front = new ServerSocket(port, 50, InetAddress.getByName("127.0.0.1"));
         out.println("[WebStub] listening on 127.0.0.1:" + port);
         while (true) {
@@ -52,23 +45,31 @@ public class WebStub {
         }
     }
 
+    /** Starts a server that answers every path with handle; returns its port. */
+    static int serve(HttpServer server) {
+        server.createContext("/", WebStub::handle);
+        server.setExecutor(Executors.newCachedThreadPool());
+        server.start();
+        return server.getAddress().getPort();
+    }
+
     /** Key and certificate for the https addresses, made once with the JDK's keytool. */
     static SSLContext tlsContext() throws Exception {
-        char[] pass = "webstub".toCharArray();
+        String pass = "webstub";
         if (!new File("webstub.p12").exists()) {
             String keytool = System.getProperty("java.home") + File.separator + "bin" + File.separator + "keytool";
             run(keytool, "-genkeypair", "-alias", "webstub", "-keyalg", "RSA", "-keysize", "2048", "-validity", "3650",
                     "-dname", "CN=WebStub", "-ext", "SAN=dns:members.3322.org,dns:ddns.oray.com",
-                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", "webstub");
+                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", pass);
             run(keytool, "-exportcert", "-rfc", "-alias", "webstub", "-file", "webstub.crt",
-                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", "webstub");
+                    "-keystore", "webstub.p12", "-storetype", "PKCS12", "-storepass", pass);
         }
         KeyStore ks = KeyStore.getInstance("PKCS12");
         try (InputStream in = new FileInputStream("webstub.p12")) {
-            ks.load(in, pass);
+            ks.load(in, pass.toCharArray());
         }
         KeyManagerFactory kmf = KeyManagerFactory.getInstance(KeyManagerFactory.getDefaultAlgorithm());
-        kmf.init(ks, pass);
+        kmf.init(ks, pass.toCharArray());
         SSLContext c = SSLContext.getInstance("TLS");
         c.init(kmf.getKeyManagers(), null, null);
         return c;
