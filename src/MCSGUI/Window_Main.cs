@@ -1194,7 +1194,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num62ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 删除服务器地图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (Server.IsProcessRun())
             {
@@ -1231,7 +1231,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num61ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 导出服务器地图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (!Directory.Exists(Application.StartupPath + "\\server\\world\\")) 
             {
@@ -1266,7 +1266,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num63ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 更换服务器地图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (Server.IsProcessRun())
             {
@@ -1307,7 +1307,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num47ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 动态DNSToolStripMenuItem_Click(object sender, EventArgs e)
         {
             new Window_DNS().ShowDialog();
         }
@@ -1316,7 +1316,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num2ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 查看服务器IPToolStripMenuItem_Click(object sender, EventArgs e)
         {
             string html = other.ReadHTML("http://1212.ip138.com/ic.asp", "UTF-8");
             int a = html.IndexOf("[");
@@ -1342,7 +1342,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num3ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 查看相关教程ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (File.Exists("download.html"))
             {
@@ -1358,7 +1358,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num4ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 检查更新ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             System.Windows.Forms.MessageBox.Show("诶，你没看到底部公告么？软件已经停止维护了还检查什么更新？");
         }
@@ -1372,7 +1372,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num6ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 检测无法进入服务器ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             new Window_serverCheck().ShowDialog();
         }
@@ -1381,7 +1381,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num8ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 软件源码ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             System.Windows.Forms.MessageBox.Show("压缩包里那个src文件夹就是啊喂！");
         }
@@ -1390,7 +1390,7 @@ namespace MCSGUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void num17ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 玩家管理ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             string serverType = WinAPI.GetPrivateProfileString(Application.StartupPath + "\\config.ini", "config", "ServerType", "0");
             if(serverType == "2" || serverType == "3")

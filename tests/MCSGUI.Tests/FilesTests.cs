@@ -191,21 +191,21 @@ namespace MCSGUI.Tests
         {
             foreach (string w in new[] { "world", "world_nether", "world_the_end" })
                 if (Directory.Exists(Path.Combine(Server, w))) Directory.Delete(Path.Combine(Server, w), true);
-            Assert.Equal(new[] { "未找到服务器地图！" }, gui.Click("num61ToolStripMenuItem_Click", tmp));
+            Assert.Equal(new[] { "未找到服务器地图！" }, gui.Click("导出服务器地图ToolStripMenuItem_Click", tmp));
 
             Folder(Path.Combine(Server, "world"), "level.dat", "region/r.0.0.mca");
             string outDir = Path.Combine(tmp, "out");
-            Assert.Equal(new[] { "地图导出完毕" }, gui.Click("num61ToolStripMenuItem_Click", outDir));
+            Assert.Equal(new[] { "地图导出完毕" }, gui.Click("导出服务器地图ToolStripMenuItem_Click", outDir));
             Assert.True(File.Exists(Path.Combine(outDir, "导出地图", "world", "region", "r.0.0.mca")));
-            Assert.Contains("已有备份地图", gui.Click("num61ToolStripMenuItem_Click", outDir).Single());
+            Assert.Contains("已有备份地图", gui.Click("导出服务器地图ToolStripMenuItem_Click", outDir).Single());
 
-            Assert.Equal(new[] { "地图已删除" }, gui.Click("num62ToolStripMenuItem_Click", DialogResult.Yes).Skip(1));
+            Assert.Equal(new[] { "地图已删除" }, gui.Click("删除服务器地图ToolStripMenuItem_Click", DialogResult.Yes).Skip(1));
             Assert.False(Directory.Exists(Path.Combine(Server, "world")));
 
-            Assert.Contains("您选择的地图目录不正确", gui.Click("num63ToolStripMenuItem_Click", Folder("bad", "level.dat")).Single());
+            Assert.Contains("您选择的地图目录不正确", gui.Click("更换服务器地图ToolStripMenuItem_Click", Folder("bad", "level.dat")).Single());
             Assert.False(Directory.Exists(Path.Combine(Server, "world")));
             Folder(Path.Combine(Server, "world"), "old.dat");
-            Assert.Equal(new[] { "地图更换完毕" }, gui.Click("num63ToolStripMenuItem_Click", Folder("good", "level.dat", "region/r.1.1.mca")));
+            Assert.Equal(new[] { "地图更换完毕" }, gui.Click("更换服务器地图ToolStripMenuItem_Click", Folder("good", "level.dat", "region/r.1.1.mca")));
             Assert.True(File.Exists(Path.Combine(Server, "world", "region", "r.1.1.mca")) && !File.Exists(Path.Combine(Server, "world", "old.dat")));
         }
 

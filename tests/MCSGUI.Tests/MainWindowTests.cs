@@ -22,8 +22,8 @@ namespace MCSGUI.Tests
         {
             Assert.Equal(6, gui.Ui(() => gui.Get<TabControl>("tabControl1").TabPages.Count));
             Assert.True(Gui.WaitFor(() => gui.Ui(() => gui.Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text).Contains("[公告]")));
-            Assert.Contains("停止维护", gui.Click("num4ToolStripMenuItem_Click").Single());
-            Assert.Contains("src", gui.Click("num8ToolStripMenuItem_Click").Single());
+            Assert.Contains("停止维护", gui.Click("检查更新ToolStripMenuItem_Click").Single());
+            Assert.Contains("src", gui.Click("软件源码ToolStripMenuItem_Click").Single());
 
             gui.Ui(() => gui.Main.WindowState = FormWindowState.Minimized);
             Assert.True(Gui.WaitFor(() => !gui.Ui(() => gui.Main.Visible), 5000), "STATE " + gui.Ui(() => gui.Main.WindowState));

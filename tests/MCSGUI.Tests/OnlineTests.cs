@@ -168,13 +168,13 @@ namespace MCSGUI.Tests
         [Fact]
         public void ShowsPublicIpOrSaysItCannot()
         {
-            Assert.Contains("[127.0.0.1]", gui.Click("num2ToolStripMenuItem_Click", DialogResult.No).Single());
+            Assert.Contains("[127.0.0.1]", gui.Click("查看服务器IPToolStripMenuItem_Click", DialogResult.No).Single());
 
             IWebProxy saved = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Gui.FreePort());
             try
             {
-                var msgs = gui.Click("num2ToolStripMenuItem_Click", DialogResult.OK, DialogResult.OK, DialogResult.No);
+                var msgs = gui.Click("查看服务器IPToolStripMenuItem_Click", DialogResult.OK, DialogResult.OK, DialogResult.No);
                 Assert.Contains("未能获取到IP地址", msgs.First());
                 Assert.DoesNotContain(msgs, m => m.Contains("[127.0.0.1]"));
             }
@@ -207,7 +207,7 @@ namespace MCSGUI.Tests
             gui.InstallServer();
             try
             {
-                var msgs = gui.Click("num47ToolStripMenuItem_Click", Dns(0, "alice", "mc.pubyun.test", true));
+                var msgs = gui.Click("动态DNSToolStripMenuItem_Click", Dns(0, "alice", "mc.pubyun.test", true));
                 Assert.Contains("请完整填写", msgs.First());
                 Assert.Contains("设置已保存", msgs.Last());
                 gui.StartServer();
@@ -215,7 +215,7 @@ namespace MCSGUI.Tests
                 Assert.True(Gui.WaitFor(() => gui.Ui(() => gui.Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text).Contains("IP:127.0.0.1")));
                 gui.StopServer();
 
-                gui.Click("num47ToolStripMenuItem_Click", Dns(1, "bob", "mc.oray.test", false));
+                gui.Click("动态DNSToolStripMenuItem_Click", Dns(1, "bob", "mc.oray.test", false));
                 Assert.Equal("mc.pubyun.test", hostSeen);
                 Assert.Equal(0, typeSeen);
                 gui.StartServer();
@@ -235,10 +235,10 @@ namespace MCSGUI.Tests
             string text = null;
             try
             {
-                gui.Click("num6ToolStripMenuItem_Click", Result(t => text = t, "检测完毕", "检测已全部通过"));
+                gui.Click("检测无法进入服务器ToolStripMenuItem_Click", Result(t => text = t, "检测完毕", "检测已全部通过"));
                 Assert.StartsWith("无法连接到本地服务器", text);
                 gui.StartServer();
-                gui.Click("num6ToolStripMenuItem_Click", Result(t => text = t, "检测完毕", "检测已全部通过"));
+                gui.Click("检测无法进入服务器ToolStripMenuItem_Click", Result(t => text = t, "检测完毕", "检测已全部通过"));
                 Assert.StartsWith("检测已全部通过", text);
             }
             finally { gui.StopServer(); }
@@ -258,7 +258,7 @@ namespace MCSGUI.Tests
 
                 gui.StartServer();
                 var opened = new List<string>();
-                var msgs = gui.Click("num17ToolStripMenuItem_Click", DialogResult.Yes, CloseAny(opened));
+                var msgs = gui.Click("玩家管理ToolStripMenuItem_Click", DialogResult.Yes, CloseAny(opened));
                 Assert.Contains("是否安装", msgs.First());
                 Assert.Contains("请先重启服务器", msgs.Last());
                 Assert.Empty(opened);
@@ -292,7 +292,7 @@ namespace MCSGUI.Tests
                     f.Close();
                     return true;
                 };
-                gui.Click("num17ToolStripMenuItem_Click", manage);
+                gui.Click("玩家管理ToolStripMenuItem_Click", manage);
 
                 Assert.Equal("服务器版本:1.7.10-stub\n\n在线人数:2/20", label);
                 Assert.Equal(new[] { "Alex,否,生存", "Steve,否,生存" }, seen[0]);
@@ -325,12 +325,12 @@ namespace MCSGUI.Tests
             try
             {
                 gui.StartServer();
-                Assert.Contains("需要升级", gui.Click("num17ToolStripMenuItem_Click", CloseAny(opened)).Single());
+                Assert.Contains("需要升级", gui.Click("玩家管理ToolStripMenuItem_Click", CloseAny(opened)).Single());
                 Assert.Empty(opened);
                 Assert.Equal(old, File.ReadAllBytes(jar));
                 gui.StopServer();
 
-                var msgs = gui.Click("num17ToolStripMenuItem_Click");
+                var msgs = gui.Click("玩家管理ToolStripMenuItem_Click");
                 Assert.Contains("插件自动升级成功", msgs.First());
                 Assert.Contains("请先开启服务器", msgs.Last());
                 Assert.Equal(plus, File.ReadAllBytes(jar));
