@@ -571,7 +571,7 @@ namespace MCSGUI
             }
             mcset.UnInit(false);
 
-            if (!other.PortInUse(port))
+            if (!other.PortAvailable(port))
             {
                 System.Windows.Forms.MessageBox.Show("服务器端口被占用！请关闭占用端口的进程或者重启电脑。");
                 return;

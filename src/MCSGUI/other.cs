@@ -54,7 +54,7 @@ namespace MCSGUI
         /// <summary>
         /// 检测端口是否可用，可用返回true，被占用返回false
         /// </summary>
-        public static bool PortInUse(int port)
+        public static bool PortAvailable(int port)
         {
             try
             {

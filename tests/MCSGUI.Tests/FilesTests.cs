@@ -288,9 +288,9 @@ namespace MCSGUI.Tests
             var listener = new TcpListener(IPAddress.Any, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Assert.False(other.PortInUse(port));
+            Assert.False(other.PortAvailable(port));
             listener.Stop();
-            Assert.True(other.PortInUse(port));
+            Assert.True(other.PortAvailable(port));
         }
     }
 }

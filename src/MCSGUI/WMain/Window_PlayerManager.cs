@@ -34,7 +34,7 @@ namespace MCSGUI
         MCServer Server;
         private void ReadPlayerInfo()
         {
-            listView_player.Invoke(new opEventHandle(safe_opListViewItem),listView_player,(ListViewItem)null);
+            listView_player.Invoke(new opEventHandle(safe_opListViewItem),listView_player,null);
             try
             {
                 StreamReader sr = new StreamReader(Application.StartupPath + "\\server\\plugins\\mcsgui_manager\\playerinfo.txt");
